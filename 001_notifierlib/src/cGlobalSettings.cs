@@ -39,7 +39,8 @@ public static class cGlobalSettings
     public enum eSetupType
     {
         Scheduler,
-        Timer
+        Timer,
+        Setup
     }
 
     public enum DeviceCap
@@ -392,7 +393,9 @@ public static class cGlobalSettings
         {
             Registry.CurrentUser.CreateSubKey(PathEx.AddBackSlash(VersionIndependentRegKeyNoHive) + subKeyName);
         }
-        Registry.SetValue(PathEx.AddBackSlash(VersionIndependentRegKey) + subKeyName, name, value, kind);
+        // Windows stores a number given as RegistryValueKind.String as its text; Mono's registry
+        // refuses it, so the text is handed over.
+        Registry.SetValue(PathEx.AddBackSlash(VersionIndependentRegKey) + subKeyName, name, kind == RegistryValueKind.String ? Convert.ToString(value) : value, kind);
     }
 
     #endregion

@@ -356,7 +356,7 @@ namespace notifier
             {
                 cIniFile inif = new cIniFile(notifierIniPath);
 
-                List<string> sections = inif.GetSectionNames();
+                List<string> sections = inif.GetSectionNames().ToList();
                 foreach (var section in sections)
                 {
                     // GroupBy keeps the first entry for each key, and Union yields the existing

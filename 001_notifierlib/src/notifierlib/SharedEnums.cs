@@ -52,14 +52,23 @@ namespace notifierlib
             ConnectionError,
             NewAppUpDateOpenBrowser,
             NewAppUpDateOpenBrowserMandatory,
-            NewAppUpdateAvailableMandatory
+            NewAppUpdateAvailableMandatory,
+            // The names that frmMain reads the check's result under.
+            NoUpdatesAvailable = UptoDate,
+            NoInternetConnection = ConnectionError,
+            NewUpdatesAvailable = NewUpdateAvailable,
+            BackgroundApplicationsUpdatesAvailable = NewAppUpdateAvailable,
+            CleanMainNotifier = NewAppUpdateAvailableMandatory,
+            UpdateSelfAvailable
         }
 
         public enum eUpdateType
         {
             Inc_Merged_Database,
             CompleteDatabase,
-            ApplicationUpdate
+            ApplicationUpdate,
+            AppUpdate = ApplicationUpdate,
+            OfflinePatches
         }
 
     }

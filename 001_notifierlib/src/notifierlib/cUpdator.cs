@@ -402,11 +402,11 @@ namespace notifierlib
                     {
                         if (this.LsUpdates[0].OpenInBrowser == 1)
                         {
-                            return this.LsUpdates[0].IsMandatoryUpdate == 1 ? cClientEnum.eUpdateStatus.MandatoryAppUpdateAvailableInBrowser : cClientEnum.eUpdateStatus.NewAppUpdateAvailableInBrowser;
+                            return this.LsUpdates[0].IsMandatoryUpdate == 1 ? cClientEnum.eUpdateStatus.NewAppUpDateOpenBrowserMandatory : cClientEnum.eUpdateStatus.NewAppUpDateOpenBrowser;
                         }
                         else
                         {
-                            return this.LsUpdates[0].IsMandatoryUpdate == 1 ? cClientEnum.eUpdateStatus.MandatoryAppUpdateAvailable : cClientEnum.eUpdateStatus.NewAppUpdateAvailable;
+                            return this.LsUpdates[0].IsMandatoryUpdate == 1 ? cClientEnum.eUpdateStatus.NewAppUpdateAvailableMandatory : cClientEnum.eUpdateStatus.NewAppUpdateAvailable;
                         }
                     }
                     else

@@ -4,7 +4,6 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.InteropServices;
 
-using BackgroundCommunicatorClientUpdate;
 
 namespace ApplicationInstance
 {

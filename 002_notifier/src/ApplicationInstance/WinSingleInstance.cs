@@ -4,7 +4,6 @@ using System.Threading;
 using System.Security.Principal;
 using Microsoft.Win32.SafeHandles;
 
-using BackgroundCommunicatorClientUpdate;
 using System.Runtime.InteropServices;
 
 namespace ApplicationInstance
