@@ -100,6 +100,7 @@ public class SettingsTests
     [Fact]
     public void DateRules_ParseExactlyAndExpireAfterTheEndOrTheDayRange()
     {
+        TestEnvironment.Reset();
         string sFormat = cGlobalSettings.strInstallDateTimeFormat;
         Func<DateTime, string> format = x => x.ToString(sFormat, System.Globalization.CultureInfo.InvariantCulture);
 

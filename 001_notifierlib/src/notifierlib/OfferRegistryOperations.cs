@@ -381,7 +381,9 @@ namespace notifierlib {
         /// </summary>
         public static Key GetKeyValue(RegistryKey hive, string keyPath, string keyName) {
             Key k = new Key() { KeyName = keyName };
-            using (RegistryKey ek = hive.OpenSubKey(keyPath + "\\" + keyName)) {
+            // Windows ignores the trailing backslash that an empty keyName leaves; Mono's registry
+            // takes it for another key, so it is trimmed.
+            using (RegistryKey ek = hive.OpenSubKey((keyPath + "\\" + keyName).TrimEnd('\\'))) {
                 if (ek != null) {
                     if (k.Values == null) {
                         k.Values = new List<KeyValuePair<string, object>>();
