@@ -32,4 +32,4 @@ server=$!
 trap 'kill $server' EXIT
 sleep 1
 cd "$out"
-MONO_BROWSER_ENGINE=webkit MONO_IOMAP=all xvfb-run -a mono notifier.exe "$@"
+MONO_BROWSER_ENGINE=webkit MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono notifier.exe "$@"
