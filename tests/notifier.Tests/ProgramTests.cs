@@ -18,7 +18,7 @@ public class ProgramTests : IDisposable
 
     public ProgramTests()
     {
-        foreach (string sFile in Directory.GetFiles(TestEnvironment.OutputDir).Where(x => Path.GetFileName(x).StartsWith("notifier") || x.EndsWith(".so") || x.EndsWith("TaskScheduler.dll") || x.EndsWith("mainproduct.sh")))
+        foreach (string sFile in Directory.GetFiles(TestEnvironment.OutputDir).Where(x => Path.GetFileName(x).StartsWith("notifier") || x.EndsWith(".so") || x.EndsWith("TaskScheduler.dll") || x.EndsWith("mono-webkit.dll") || x.EndsWith("mainproduct.sh")))
         {
             File.Copy(sFile, Path.Combine(m_Dir, Path.GetFileName(sFile)));
         }
@@ -33,6 +33,7 @@ public class ProgramTests : IDisposable
     {
         ProcessStartInfo oStart = new ProcessStartInfo("mono", "notifier.exe " + args) { WorkingDirectory = m_Dir, UseShellExecute = false };
         oStart.EnvironmentVariables["HOME"] = Path.Combine(m_Dir, "home");
+        oStart.EnvironmentVariables["MONO_BROWSER_ENGINE"] = "webkit";
         m_Process = Process.Start(oStart);
     }
 
@@ -109,6 +110,27 @@ public class ProgramTests : IDisposable
         Thread.Sleep(1000);
         Assert.Equal(1, m_Server.Requests.Count(x => x.StartsWith("HEAD /offer.html")));
         Assert.Equal("1", OfferValue("TotalImpressionsShown"));
+    }
+
+    [Fact]
+    public void Startup_LoadsTheNoticePage_AndTracksItsAutoClose()
+    {
+        // No ACTIM: the auto-close timer keeps its 100 ms default.
+        m_Server.Add("notifications.json", "{\"ANS\":{\"AN\":[{\"ON\":\"Summer\",\"IAC\":\"true\",\"OU\":\"" + m_Server.Url + "offer.html\",\"TOU\":\"" + m_Server.Url + "track\",\"DC\":[{\"ES\":[0]}]}]}}");
+        Run("");
+        WaitFor(() => !string.IsNullOrEmpty(OfferValue("NextRunTime")));
+        Stop();
+
+        Run("-startup");
+
+        WaitFor(() => m_Server.WasAsked("GET", "offer.html?ccode=en"));
+        WaitFor(() =>
+        {
+            lock (m_Server.Requests)
+            {
+                return m_Server.Requests.Any(x => x.StartsWith("GET /track?") && x.Contains("&nagaction=autoclose&nagname=summer"));
+            }
+        });
     }
 
     [Fact]

@@ -79,7 +79,11 @@ namespace notifier
             {
                 // The mutex is released only when the message loop ends normally. Exits through
                 // Environment.Exit skip this.
-                Application.Run(new frmMain());
+                // Mono's WinForms fires no Timer while the main form given to Run has never
+                // loaded, and frmMain never shows. So the loop runs without a main form; Show
+                // creates frmMain's handle and leaves it hidden.
+                new frmMain().Show();
+                Application.Run();
                 ApplicationInstance.WinSingleInstance.Stop();
             }
 

@@ -192,6 +192,8 @@ namespace notifier
                 double dLeft = 0, dTop = 0;
                 this.taskbar.GetSystemTrayNagLocation(this, out dLeft, out dTop, false);
 
+                // Mono centres a CenterScreen form after Load, so the tray position needs Manual.
+                this.StartPosition = FormStartPosition.Manual;
                 this.Left = (int)dLeft;
                 this.Top = (int)dTop;
                 this.Hide();
