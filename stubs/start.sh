@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts notifier.exe on this machine with its stand-ins: builds it, serves stubs/server (the offer
 # and update server stand-in) on 127.0.0.1:8731, runs the program under Xvfb with the switches
-# given, and stops the server when the program ends.
+# given, and stops the server and the screen when the program ends, and so has any notifier that it
+# restarted (after a self-update): each inherits the pipe to cat, which ends when the last one does.
 #   stubs/start.sh                 plain start; also -startup, -neweventtrigger, -createschedule
 #   NOTIFIER_UPDATE_FILE=FILE stubs/start.sh
 #                                  the server offers FILE as a newer notifier (version 1.0.0.1)
@@ -32,4 +33,5 @@ server=$!
 trap 'kill $server' EXIT
 sleep 1
 cd "$out"
-MONO_BROWSER_ENGINE=webkit MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" mono notifier.exe "$@"
+MONO_BROWSER_ENGINE=webkit MONO_IOMAP=all xvfb-run -a -s "-screen 0 1280x1024x24" \
+    bash -c 'mono notifier.exe "$@" | cat' notifier "$@"

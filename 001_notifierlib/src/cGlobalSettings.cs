@@ -156,9 +156,12 @@ public static class cGlobalSettings
 		}
 		return path;
 	}
+	/// <summary>
+	/// The file version of notifier.exe (the entry assembly), the file that a self-update replaces.
+	/// </summary>
 	public static string GetApplicationVersion()
     {
-        return ((AssemblyFileVersionAttribute)Assembly.GetExecutingAssembly().
+        return ((AssemblyFileVersionAttribute)Assembly.GetEntryAssembly().
           GetCustomAttributes(typeof(AssemblyFileVersionAttribute), true)[0]).Version;
     }
 

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading;
 using System.Xml.Linq;
 using Xunit;
@@ -113,7 +114,7 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
-    public void Startup_LoadsTheNoticePage_AndTracksItsAutoClose()
+    public void Startup_LoadsTheNoticePage_AndTracksItsAutoCloseOnce()
     {
         // No ACTIM: the auto-close timer keeps its 100 ms default.
         m_Server.Add("notifications.json", "{\"ANS\":{\"AN\":[{\"ON\":\"Summer\",\"IAC\":\"true\",\"OU\":\"" + m_Server.Url + "offer.html\",\"TOU\":\"" + m_Server.Url + "track\",\"DC\":[{\"ES\":[0]}]}]}}");
@@ -124,13 +125,16 @@ public class ProgramTests : IDisposable
         Run("-startup");
 
         WaitFor(() => m_Server.WasAsked("GET", "offer.html?ccode=en"));
-        WaitFor(() =>
+        Func<int> autoCloses = () =>
         {
             lock (m_Server.Requests)
             {
-                return m_Server.Requests.Any(x => x.StartsWith("GET /track?") && x.Contains("&nagaction=autoclose&nagname=summer"));
+                return m_Server.Requests.Count(x => x.StartsWith("GET /track?") && x.Contains("&nagaction=autoclose&nagname=summer"));
             }
-        });
+        };
+        WaitFor(() => autoCloses() > 0);
+        Thread.Sleep(1000);
+        Assert.Equal(1, autoCloses());
     }
 
     [Fact]
@@ -145,19 +149,46 @@ public class ProgramTests : IDisposable
     }
 
     [Fact]
-    public void SelfUpdate_DownloadsTheNewerNotifierChecksItAndSwapsItIn()
+    public void SelfUpdate_DownloadsTheNewerNotifierChecksItSwapsItInAndRestartsIt()
     {
-        byte[] newNotifier = File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe")).Concat(new byte[] { 0 }).ToArray();
-        byte[] oldNotifier = File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe"));
+        // The build's own notifier.exe, its file-version attribute ("1.0.0.0" after its length
+        // byte) raised to 1.0.0.1.
+        Encoding oLatin1 = Encoding.GetEncoding(28591);
+        byte[] newNotifier = oLatin1.GetBytes(oLatin1.GetString(File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe"))).Replace("\u00071.0.0.0", "\u00071.0.0.1"));
         m_Server.Files["notifier_new.exe"] = newNotifier;
         string sHash = BitConverter.ToString(System.Security.Cryptography.SHA1.Create().ComputeHash(newNotifier)).Replace("-", "");
         m_Server.Add("ntfrupdate.ini", string.Format("[application]\nprogram_version=1.0.0.1\nprogram_url={0}notifier_new.exe\nprogram_size={1}\nhash={2}\nopen_browser=0\nis_mandatory=0\n", m_Server.Url, newNotifier.Length, sHash));
 
         Run("");
 
-        WaitFor(() => File.Exists(Path.Combine(m_Dir, "notifier_old.exe")) && File.Exists(Path.Combine(m_Dir, "notifier.exe")));
-        Assert.Equal(oldNotifier, File.ReadAllBytes(Path.Combine(m_Dir, "notifier_old.exe")));
+        // The restarted notifier finds itself up to date, so it goes on to the notifications.
+        WaitFor(() => Log.Contains("args: -afterupdate") && m_Server.WasAsked("GET", "notifications.json"));
+        m_Process.WaitForExit();
+        m_Process = Restarted();
         Assert.Equal(newNotifier, File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe")));
+        Assert.Equal(1, m_Server.Requests.Count(x => x.StartsWith("GET /notifier_new.exe")));
+        Thread.Sleep(500);
+        Assert.False(m_Process.HasExited);
+    }
+
+    /// <summary>
+    /// The notifier that the one started here started again, found by its executable's path.
+    /// </summary>
+    private Process Restarted()
+    {
+        foreach (string sProc in Directory.GetDirectories("/proc"))
+        {
+            int iPid;
+            try
+            {
+                if (int.TryParse(Path.GetFileName(sProc), out iPid) && File.ReadAllText(Path.Combine(sProc, "cmdline")).Contains(Path.Combine(m_Dir, "notifier.exe")))
+                    return Process.GetProcessById(iPid);
+            }
+            catch (Exception)
+            {
+            }
+        }
+        return null;
     }
 
     public void Dispose()

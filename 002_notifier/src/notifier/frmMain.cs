@@ -313,7 +313,8 @@ namespace notifier
         }
 
         /// <summary>
-        /// Closes the current notice, then reports the auto-close through both tracking routes.
+        /// Closes the current notice, stops the timer until the next notice re-arms it, then reports
+        /// the auto-close through both tracking routes.
         /// </summary>
         private void OTimer_Tick(object sender, EventArgs e)
         {
@@ -324,6 +325,7 @@ namespace notifier
                 if (!(sender is System.Windows.Forms.Timer))
                     return;
                 System.Windows.Forms.Timer oTim = (System.Windows.Forms.Timer)sender;
+                oTim.Stop();
                 if (oTim.Tag == null)
                     return;
                 if (!(oTim.Tag is AppNotificationsClasses.AppNotification))
@@ -497,8 +499,8 @@ namespace notifier
         }
 
         /// <summary>
-        /// Waits at most one second for process pid, starts a new process by that process's name,
-        /// then kills the current process.
+        /// Waits at most one second for process pid, starts the notifier's own executable (under
+        /// Mono the process's name is the runtime's), then kills the current process.
         /// </summary>
         public void RestartApp(int pid, string parmArgs = "")
         {
@@ -508,7 +510,7 @@ namespace notifier
                 System.Diagnostics.Process p = System.Diagnostics.Process.GetProcessById(pid);
 
                 // get the file name of the process executable
-                ApplicationName = p.ProcessName;
+                ApplicationName = Application.ExecutablePath;
 
                 // wait for it to exit
                 p.WaitForExit(1000);
