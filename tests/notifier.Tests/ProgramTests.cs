@@ -87,7 +87,11 @@ public class ProgramTests : IDisposable
         Assert.True(File.Exists(Path.Combine(m_Dir, "home", "appdata", "notifier.ini")));
         Assert.True(m_Server.WasAsked("GET", "ntfrupdate.ini?utm_source=notifier&"));
         Assert.True(m_Server.WasAsked("GET", "notifications.json"));
-        Assert.Contains("No Task Scheduler on this system", Log);
+        // The Task Scheduler stand-in's file for the offer: event source 0 is a time trigger.
+        string sTask = Path.Combine(m_Dir, "home", ".config", "Tasks", "SampleProductnotifier_Summer");
+        WaitFor(() => File.Exists(sTask));
+        Assert.Contains("Trigger: TimeTrigger\n", File.ReadAllText(sTask));
+        Assert.Contains("Path: " + Path.Combine(m_Dir, "notifier.exe") + "\nArguments: -startup\n", File.ReadAllText(sTask));
         Thread.Sleep(500);
         Assert.False(m_Process.HasExited);
         Assert.False(File.Exists(Path.Combine(m_Dir, "notifier_old.exe")));

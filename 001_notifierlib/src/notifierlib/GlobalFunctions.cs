@@ -168,13 +168,6 @@ namespace notifierlib
             string sTaskName = string.Format("{0}_{1}", taskName, offerName);
             try
             {
-                // The Task Scheduler is a Windows service. Elsewhere TaskService's type initializer
-                // throws, and the instance it leaves half made throws again in its finalizer,
-                // which ends the process: so it is not created there, and the failure is logged.
-                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                {
-                    throw new PlatformNotSupportedException("No Task Scheduler on this system.");
-                }
                 using (TaskService oService = new TaskService())
                 {
                     TaskDefinition oDefinition = oService.NewTask();
