@@ -105,6 +105,7 @@ public static class cGlobalSettings
 	#region COMMON VARIABLES
 
 	private static string BaseProductName = "";
+	private static string ShortBaseProductName = "";
     public static string ProductName = "Notifier";
     public static string regPath = "";
     public static string TaskName = "Notifier";
@@ -198,6 +199,13 @@ public static class cGlobalSettings
         {
             oLogger.WriteLogException("isRegPathExist:: ", ex, false);
         }
+        finally
+        {
+            if (rKey != null)
+            {
+                rKey.Close();
+            }
+        }
         return isKeyFound;
     }
 
@@ -278,6 +286,7 @@ public static class cGlobalSettings
             if (rKey != null)
             {
                 isKeyFound = true;
+                rKey.Close();
             }
         }
         catch(Exception ex)
@@ -337,7 +346,7 @@ public static class cGlobalSettings
             else
             {
                 Path = Application.UserAppDataRegistry.Name;
-                Path.Substring(0, Path.LastIndexOf("\\"));
+                PathNoHive = Path.Substring(0, Path.LastIndexOf("\\"));
             }
             // Strips everything up to the first backslash, which is the hive name. A path without
             // a backslash comes back whole, because IndexOf returns -1 and the substring starts at
@@ -361,7 +370,7 @@ public static class cGlobalSettings
             else
             {
                 Path = Application.UserAppDataRegistry.Name;
-                Path.Substring(0, Path.LastIndexOf("\\"));
+                CommonPath = Path.Substring(0, Path.LastIndexOf("\\"));
             }
             return CommonPath;
         }
@@ -383,19 +392,23 @@ public static class cGlobalSettings
     {
         // Registry.SetValue takes a full path that includes the hive, while CreateSubKey under
         // CurrentUser takes the path without it, hence the two different properties.
-        if(Registry.CurrentUser.OpenSubKey(VersionIndependentRegKeyNoHive)==null)
+        RegistryKey oKey = Registry.CurrentUser.OpenSubKey(VersionIndependentRegKeyNoHive);
+        if(oKey==null)
         {
-            Registry.CurrentUser.CreateSubKey(VersionIndependentRegKeyNoHive);
+            oKey = Registry.CurrentUser.CreateSubKey(VersionIndependentRegKeyNoHive);
         }
+        oKey.Close();
        Registry.SetValue(VersionIndependentRegKey, name, value, kind);
     }
     public static void SetUserAppDataRegistryValueEx(string subKeyName, string name, object value, RegistryValueKind kind)
     {
         // AddBackSlash keeps the subkey from being glued to the parent name.
-        if (Registry.CurrentUser.OpenSubKey(PathEx.AddBackSlash(VersionIndependentRegKeyNoHive) + subKeyName ) == null)
+        RegistryKey oKey = Registry.CurrentUser.OpenSubKey(PathEx.AddBackSlash(VersionIndependentRegKeyNoHive) + subKeyName );
+        if (oKey == null)
         {
-            Registry.CurrentUser.CreateSubKey(PathEx.AddBackSlash(VersionIndependentRegKeyNoHive) + subKeyName);
+            oKey = Registry.CurrentUser.CreateSubKey(PathEx.AddBackSlash(VersionIndependentRegKeyNoHive) + subKeyName);
         }
+        oKey.Close();
         // Windows stores a number given as RegistryValueKind.String as its text; Mono's registry
         // refuses it, so the text is handed over.
         Registry.SetValue(PathEx.AddBackSlash(VersionIndependentRegKey) + subKeyName, name, kind == RegistryValueKind.String ? Convert.ToString(value) : value, kind);
@@ -459,16 +472,15 @@ public static class cGlobalSettings
     }
 
     /// <summary>
-    /// Shares the BaseProductName cache with GetBaseProductName, so whichever is called first
-    /// decides what both return for the rest of the process.
+    /// Keeps its own cache, apart from GetBaseProductName's, for the rest of the process.
     /// </summary>
     public static string GetShortBaseProductName()
     {
-        if (string.IsNullOrEmpty(BaseProductName))
+        if (string.IsNullOrEmpty(ShortBaseProductName))
         {
-            BaseProductName = cResourceManager.LoadString("PRODUCTNAMEABBVR");
+            ShortBaseProductName = cResourceManager.LoadString("PRODUCTNAMEABBVR");
         }
-        return BaseProductName;
+        return ShortBaseProductName;
     }
 
     #region For PixelInstall
@@ -642,24 +654,22 @@ public static class cGlobalSettings
 
             //removing any '?' if they exist, and any trailing '&' if they exist
             strQueryToParse = strQueryToParse.TrimStart(new char[] { '?' }).TrimEnd(new char[] { '&' });
-            // The whole query, keys and values alike, is lowercased. Case-sensitive values such as
-            // tokens lose their case.
-            strQueryToParse = strQueryToParse.ToLower();
 
             //parsing the string
             string[] arrQueries = strQueryToParse.Split(new string[] { "&", "&amp;" }, StringSplitOptions.RemoveEmptyEntries);
 
             //setting up a dictionary to calculate the new query string
-            Dictionary<string, string> dQueryParsed = new Dictionary<string, string>();
+            // Keys are compared in any letter case, so "A=1&a=2" keeps "A=1"; values keep their case.
+            Dictionary<string, string> dQueryParsed = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
             //move all parsed items into a dictionary, this will remove duplicates
             if (arrQueries.Length > 0)
             {
                 for (int count = 0; count < arrQueries.Length; count++)
                 {
-                    // Only the text between the first and second "=" is kept as the value. A key
-                    // without "=" is stored with an empty value and rebuilt as "key=".
-                    string[] arrItems = arrQueries[count].Split(new char[] { '=' });
+                    // Everything after the first "=" is the value. A key without "=" is stored with
+                    // an empty value and rebuilt as "key=".
+                    string[] arrItems = arrQueries[count].Split(new char[] { '=' }, 2);
                     if (!dQueryParsed.ContainsKey(arrItems[0]))
                     {
                         if (arrItems.Length == 1)
@@ -1003,6 +1013,8 @@ public static class cGlobalSettings
             // 96 DPI is 100 %. For example, 120 DPI gives 1.25 and 144 DPI gives 1.5. On failure
             // the factor stays 1.0.
             scalingFactor = GetDeviceCaps(desktop, (int)DeviceCap.LOGPIXELSY) / 96f;
+            g.ReleaseHdc(desktop);
+            g.Dispose();
         }
         catch (Exception ex)
         {
@@ -1295,6 +1307,10 @@ public static class cGlobalSettings
                 }
                 finally
                 {
+                    if (oRegKey != null)
+                    {
+                        oRegKey.Close();
+                    }
                     oRegKey = null;
                 }
             }

@@ -110,7 +110,7 @@ using System.IO;
                 {
                     // Passing a null key makes the API fill the buffer with every key name in the
                     // section instead of one value.
-                    bytesReturned = GetPrivateProfileString(sectionName, null, null, pReturnedString, Convert.ToUInt32(2097151), path);
+                    bytesReturned = GetPrivateProfileString(sectionName, null, null, pReturnedString, Convert.ToUInt32(MaxSectionSize / sizeof(char)), path);
                     sectionValues = ConvertNullSeperatedStringToStringArray(pReturnedString, bytesReturned);
                 }
                 finally
@@ -150,7 +150,7 @@ using System.IO;
             IntPtr pReturnedString = Marshal.AllocCoTaskMem(MaxSectionSize);
             try
             {
-                bytesReturned = GetPrivateProfileSectionNames(pReturnedString, 2 * 1024 * 1024, this.path);
+                bytesReturned = GetPrivateProfileSectionNames(pReturnedString, MaxSectionSize / sizeof(char), this.path);
                 sectionNames = ConvertNullSeperatedStringToStringArray(pReturnedString, bytesReturned);
             }
             catch (Exception e)
@@ -186,7 +186,7 @@ using System.IO;
                 IntPtr pReturnedString = Marshal.AllocCoTaskMem(MaxSectionSize);
                 try
                 {
-                    int bytesReturned = GetPrivateProfileSection(sectionName, pReturnedString, 2 * 1024 * 1024, this.path);
+                    int bytesReturned = GetPrivateProfileSection(sectionName, pReturnedString, MaxSectionSize / sizeof(char), this.path);
                     idvalues = ConvertNullSeperatedStringToStringArray(pReturnedString, bytesReturned);
                     // The buffer is freed on both the normal and the exception path, so it must
                     // not be freed again below.

@@ -55,6 +55,7 @@ public class NotifierTests
         TestEnvironment.Reset();
         AppNotification oOffer = Offer("Summer", 0);
         oOffer.DateConfig[0].MaxNoOfImpressions = 3;
+        oOffer.DateConfig[0].RepeatFreqency = 60;
         using (LoopbackServer oServer = new LoopbackServer())
         {
             MemoryStream oJson = new MemoryStream();
@@ -67,9 +68,35 @@ public class NotifierTests
 
         OfferRegistryOperations oStored = OfferRegistryOperations.GetOfferDetails("Summer");
         Assert.Equal(3, oStored.MaxNoOfImpressions);
-        DateTime dtNext = Assert.Single(oStored.NextRunTime);
+        DateTime dtNext = oStored.NextRunTime[0];
         Assert.InRange(dtNext, DateTime.Now.AddMinutes(-1), DateTime.Now);
+        // One run time every 60 minutes until the day ends.
+        Assert.Equal((int)Math.Ceiling((dtNext.Date.AddDays(1) - dtNext).TotalHours), oStored.NextRunTime.Count);
+        Assert.Equal(dtNext.AddHours(oStored.NextRunTime.Count - 1), oStored.NextRunTime.Last());
         Assert.True(File.Exists(Path.Combine(cGlobalSettings.DownloadFolder, "notifications.json")));
+    }
+
+    [Fact]
+    public void OfferRecords_GoUnderTheProgramsOwnKeyWhenNoRegistryPathIsSet()
+    {
+        TestEnvironment.Reset();
+        cGlobalSettings.UserRegistryDataPath = "";
+        string sKeyNoHive = System.Windows.Forms.Application.UserAppDataRegistry.Name;
+        sKeyNoHive = sKeyNoHive.Substring(sKeyNoHive.IndexOf('\\') + 1, sKeyNoHive.LastIndexOf('\\') - sKeyNoHive.IndexOf('\\') - 1);
+        Registry.CurrentUser.DeleteSubKeyTree(sKeyNoHive, false);
+        try
+        {
+            Store("Summer", x => x.MaxNoOfImpressions = 4);
+            OfferRegistryOperations.UpdateDoNotShowNagsList("Winter", true);
+
+            Assert.Equal(4, OfferRegistryOperations.GetOfferDetails("Summer").MaxNoOfImpressions);
+            Assert.Equal("4", Registry.CurrentUser.OpenSubKey(sKeyNoHive + @"\Summer").GetValue("MaxNoOfImpressions"));
+            Assert.Contains("Winter", OfferRegistryOperations.GetNamesDoNotShowAgainNags());
+        }
+        finally
+        {
+            Registry.CurrentUser.DeleteSubKeyTree(sKeyNoHive, false);
+        }
     }
 
     [Fact]

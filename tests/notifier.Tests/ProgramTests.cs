@@ -133,7 +133,7 @@ public class ProgramTests : IDisposable
         {
             lock (m_Server.Requests)
             {
-                return m_Server.Requests.Count(x => x.StartsWith("GET /track?") && x.Contains("&nagaction=autoclose&nagname=summer"));
+                return m_Server.Requests.Count(x => x.StartsWith("GET /track?") && x.Contains("&nagaction=autoClose&nagname=Summer"));
             }
         };
         WaitFor(() => autoCloses() > 0);
@@ -152,16 +152,24 @@ public class ProgramTests : IDisposable
         Assert.True(m_Server.WasAsked("GET", "notifications.json"));
     }
 
-    [Fact]
-    public void SelfUpdate_DownloadsTheNewerNotifierChecksItSwapsItInAndRestartsIt()
+    /// <summary>
+    /// Serves the build's own notifier.exe, its file-version attribute ("1.0.0.0" after its length
+    /// byte) raised to 1.0.0.1, as the newer notifier.
+    /// </summary>
+    private byte[] ServeNewerNotifier()
     {
-        // The build's own notifier.exe, its file-version attribute ("1.0.0.0" after its length
-        // byte) raised to 1.0.0.1.
         Encoding oLatin1 = Encoding.GetEncoding(28591);
         byte[] newNotifier = oLatin1.GetBytes(oLatin1.GetString(File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe"))).Replace("\u00071.0.0.0", "\u00071.0.0.1"));
         m_Server.Files["notifier_new.exe"] = newNotifier;
         string sHash = BitConverter.ToString(System.Security.Cryptography.SHA1.Create().ComputeHash(newNotifier)).Replace("-", "");
         m_Server.Add("ntfrupdate.ini", string.Format("[application]\nprogram_version=1.0.0.1\nprogram_url={0}notifier_new.exe\nprogram_size={1}\nhash={2}\nopen_browser=0\nis_mandatory=0\n", m_Server.Url, newNotifier.Length, sHash));
+        return newNotifier;
+    }
+
+    [Fact]
+    public void SelfUpdate_DownloadsTheNewerNotifierChecksItSwapsItInAndRestartsIt()
+    {
+        byte[] newNotifier = ServeNewerNotifier();
 
         Run("");
 
@@ -173,6 +181,24 @@ public class ProgramTests : IDisposable
         Assert.Equal(1, m_Server.Requests.Count(x => x.StartsWith("GET /notifier_new.exe")));
         Thread.Sleep(500);
         Assert.False(m_Process.HasExited);
+    }
+
+    [Fact]
+    public void SelfUpdate_ThatCannotBeSwappedIn_KeepsTheNotifierAndStartsIt()
+    {
+        byte[] oldNotifier = File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe"));
+        ServeNewerNotifier();
+        // A folder where the old notifier is to be kept makes the swap fail.
+        Directory.CreateDirectory(Path.Combine(m_Dir, "notifier_old.exe"));
+
+        Run("");
+
+        WaitFor(() => m_Server.WasAsked("GET", "notifications.json"));
+        Thread.Sleep(500);
+        Assert.False(m_Process.HasExited);
+        Assert.DoesNotContain("-afterupdate", Log);
+        Assert.Equal(oldNotifier, File.ReadAllBytes(Path.Combine(m_Dir, "notifier.exe")));
+        Assert.Equal(1, m_Server.Requests.Count(x => x.StartsWith("GET /notifier_new.exe")));
     }
 
     /// <summary>

@@ -39,19 +39,33 @@ public class SettingsTests
         Assert.Equal("Grüße", oIni.IniReadValue("S", "name"));
         // IniReadValue passes a buffer of 16383 characters: Windows fills it up to the null.
         Assert.Equal(16382, oIni.IniReadValue("S", "long").Length);
+
+        // Name lists and sections longer than the buffer of MaxSectionSize bytes are cut at it.
+        string sName = new string('s', 600000);
+        File.WriteAllText(sPath, "[" + sName + "]\n" + new string('k', 1100000) + "=v\n[" + sName + "x]\n", new UnicodeEncoding(false, true));
+        Assert.InRange(string.Join("\0", oIni.GetSectionNames()).Length, 1000000, cIniFile.MaxSectionSize / 2);
+        Assert.InRange(Assert.Single(oIni.IniReadSections(sName)).Length, 1000000, cIniFile.MaxSectionSize / 2);
+        Assert.InRange(Assert.Single(oIni.GetSectionValuesAsList(sName)).Key.Length, 1000000, cIniFile.MaxSectionSize / 2);
     }
 
     [Fact]
     public void ResourceManager_LoadsStringsInAnyLetterCase()
     {
         string sPath = Path.Combine(TestEnvironment.Reset(), "notifier.ini");
-        File.WriteAllText(sPath, "[Strings]\nProductName=Sample\nGreeting=Hello\\r\\nWorld\n");
+        File.WriteAllText(sPath, "[Strings]\nProductName=Sample\nGreeting=Hello\\r\\nWorld\n[More]\nPRODUCTNAME=Other\nFinalParams=&channel=Strings\n");
 
-        cResourceManager.LoadStringsFromIni(sPath);
+        Assert.True(cResourceManager.LoadStringsFromIni(sPath));
 
         Assert.Equal("Sample", cResourceManager.LoadString("PRODUCTNAME"));
         Assert.Equal("Hello\r\nWorld", cResourceManager.LoadString("greeting"));
+        Assert.Equal("&channel=Strings", cResourceManager.LoadString("FINALPARAMS"));
         Assert.Equal("", cResourceManager.LoadString("missing"));
+
+        // ReadParams.FINALPARAMS comes from the notifier.ini that ReadParams.Init reads.
+        notifier.ReadParams.notifierIniPath = Path.Combine(TestEnvironment.NewFolder(), "notifier.ini");
+        File.WriteAllText(notifier.ReadParams.notifierIniPath, "[SETTINGS]\nFINALPARAMS=&channel=Ini\n");
+        notifier.ReadParams.Init();
+        Assert.Equal("&channel=Ini", notifier.ReadParams.FINALPARAMS);
     }
 
     [Fact]
@@ -88,12 +102,12 @@ public class SettingsTests
         cGlobalSettings.dResStrings["MACID"] = "M1";
         cGlobalSettings.dResStrings["FINALPARAMS"] = "channel=Desktop";
 
-        string sUrl = cGlobalSettings.CombineUrl("http://127.0.0.1/p?utm_source=Mine&A=1");
+        string sUrl = cGlobalSettings.CombineUrl("http://127.0.0.1/p?UTM_SOURCE=Mine&A=1&t=x=Y");
 
-        Assert.StartsWith("http://127.0.0.1/p?utm_source=mine&a=1&utm_medium=&", sUrl);
-        Assert.Contains("&macid=m1&", sUrl);
-        Assert.EndsWith("&channel=desktop", sUrl);
-        Assert.Equal(sUrl.IndexOf("utm_source="), sUrl.LastIndexOf("utm_source="));
+        Assert.StartsWith("http://127.0.0.1/p?UTM_SOURCE=Mine&A=1&t=x=Y&utm_medium=&", sUrl);
+        Assert.Contains("&macid=M1&", sUrl);
+        Assert.EndsWith("&channel=Desktop", sUrl);
+        Assert.DoesNotContain("utm_source=", sUrl);
         Assert.Equal("not a url?a=1&a=2", cGlobalSettings.RemoveQueryStringDuplicates("not a url?a=1&a=2"));
     }
 

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using notifierlib;
 using Xunit;
 
@@ -23,10 +24,9 @@ public class UpdateTests
             cUpdator oNewer = new cUpdator();
             Assert.Equal(cClientEnum.eUpdateStatus.BackgroundApplicationsUpdatesAvailable, oNewer.CheckForUpdate(false));
             cUpdateDetails oUpdate = Assert.Single(oNewer.LsUpdates);
-            // The update ini is read lower-cased.
-            Assert.Equal(oServer.Url + "notifier_new.exe", oUpdate.UpdateUrl);
-            Assert.Equal("a9993e364706816aba3e25717850c26c9cd0d89d", oUpdate.UpdateSha1);
-            Assert.Equal(Path.Combine(cGlobalSettings.GetUpdatePath(), "notifier_new.exe"), oUpdate.LocalDownloadPath);
+            Assert.Equal(oServer.Url + "Notifier_New.exe", oUpdate.UpdateUrl);
+            Assert.Equal("A9993E364706816ABA3E25717850C26C9CD0D89D", oUpdate.UpdateSha1);
+            Assert.Equal(Path.Combine(cGlobalSettings.GetUpdatePath(), "Notifier_New.exe"), oUpdate.LocalDownloadPath);
             Assert.Equal((int)cClientEnum.eUpdateType.AppUpdate, oUpdate.UpdateType);
         }
     }
@@ -38,6 +38,29 @@ public class UpdateTests
         cGlobalSettings.UPDATELINK = string.Format("http://127.0.0.1:{0}/ntfrupdate.ini", TestEnvironment.FreePort());
 
         Assert.Equal(cClientEnum.eUpdateStatus.NoInternetConnection, new cUpdator().CheckForUpdate(false));
+    }
+
+    [Fact]
+    public void StartDownloadUpdates_RaisesItsStartEvent_AndRetriesADownloadThatFailsItsSha1()
+    {
+        TestEnvironment.Reset();
+        using (LoopbackServer oServer = new LoopbackServer())
+        {
+            cGlobalSettings.UPDATELINK = oServer.Url + "ntfrupdate.ini";
+            oServer.Add("notifier_new.exe", "abc");
+            oServer.Add("ntfrupdate.ini", "[application]\nprogram_version=1.0.0.1\nprogram_url=" + oServer.Url + "notifier_new.exe\nprogram_size=3\nhash=0000000000000000000000000000000000000000\nopen_browser=0\nis_mandatory=0\n");
+            cUpdator oUpdator = new cUpdator();
+            int iStarted = 0;
+            oUpdator.oShowUpdateTotalInitializedEvent += (x, y) => iStarted++;
+            oUpdator.CheckForUpdate(false);
+            // The check made after the failed tries finds nothing newer, which ends them.
+            oServer.Add("ntfrupdate.ini", "[application]\nprogram_version=1.0.0.0\n");
+
+            Assert.False(oUpdator.StartDownloadUpdates());
+
+            Assert.True(iStarted > 1);
+            Assert.True(oServer.Requests.Count(x => x.StartsWith("GET /notifier_new.exe")) > 1);
+        }
     }
 
     [Fact]

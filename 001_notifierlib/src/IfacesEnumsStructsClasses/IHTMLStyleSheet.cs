@@ -71,6 +71,14 @@ namespace IfacesEnumsStructsClasses
             [DispId(1004)]
             get;
         }
+        [DispId(1005)]
+        object imports
+        {
+            [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+            [DispId(1005)]
+            [return: MarshalAs(UnmanagedType.Interface)]
+            get;
+        }
         [DispId(1006)]
         string href
         {

@@ -342,7 +342,8 @@ namespace notifier
         /// </summary>
         public static string notifierIniPath = Path.Combine(Application.StartupPath, "notifier.ini");
         /// <summary>
-        /// Holds the ini keys from all sections in one flat map. Only Init fills it.
+        /// Holds the ini keys from all sections in one flat map. Only Init fills it, and FINALPARAMS
+        /// reads it.
         /// </summary>
         private static Dictionary<string, string> UniqueStrings = new Dictionary<string, string>();
 
@@ -379,8 +380,9 @@ namespace notifier
             {
                 try
                 {
-                    // Read like the other params, with an empty string when the lookup fails.
-                    return notifierlib.cResourceManager.LoadString("FINALPARAMS");
+                    // Read from the map that Init fills, with an empty string when the key is missing.
+                    string sValue;
+                    return UniqueStrings.TryGetValue("FINALPARAMS", out sValue) ? sValue : "";
                 }
                 catch (Exception)
                 {

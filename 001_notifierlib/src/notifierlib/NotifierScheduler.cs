@@ -118,7 +118,6 @@ namespace notifierlib
                 Int32 Intervals = dateConfig.RepeatFreqency > 0 ? dateConfig.RepeatFreqency : 0;
 
                 DateTime triggerDateTime = GlobalFunctions.getDateTimeFromString(dateConfig.StartDateTime, cGlobalSettings.strInstallDateTimeFormat);
-                Intervals = 0;
                 // An unparsable start (Min or Max value) or a date before now falls back to the
                 // current time. A start date of today also compares below Now, so today's start is
                 // replaced by the current time.

@@ -19,13 +19,14 @@ namespace notifierlib
 
             foreach (var section in iniReader.GetSectionNames())
             {
-                // Union keeps only the first entry per key, and ToDictionary throws if a later
-                // section repeats a key that an earlier section already added.
+                // The first entry per key is kept, also when a later section repeats a key that an
+                // earlier section already added.
                 UniqueStrings = UniqueStrings
                     .Union(iniReader.GetSectionValuesAsList(section)
                         .GroupBy(x => x.Key)
                         .Select(y => y.First()))
-                    .ToDictionary(item => item.Key, item => item.Value);
+                    .GroupBy(item => item.Key)
+                    .ToDictionary(item => item.Key, item => item.First().Value);
             }
         }
 
@@ -43,26 +44,27 @@ namespace notifierlib
                 {
                     try
                     {
-                        // Keys are upper-cased here, so lookups must upper-case too. A key
-                        // repeated across sections makes ToDictionary throw, and that section is
-                        // then skipped.
+                        // Keys are upper-cased here, so lookups must upper-case too. A key repeated
+                        // across sections, in any letter case, keeps its first value.
                         cGlobalSettings.dResStrings = cGlobalSettings.dResStrings
                             .Union(oIniReader.GetSectionValuesAsList(key)
                                 .GroupBy(x => x.Key)
                                 .Select(y => y.First()))
-                            .ToDictionary(item => item.Key.ToUpper(), item => item.Value);
+                            .GroupBy(item => item.Key.ToUpper())
+                            .ToDictionary(item => item.Key, item => item.First().Value);
                     }
                     catch (System.Exception ex)
                     {
+                        cGlobalSettings.oLogger.WriteLogException("LoadStringsFromIni:: " + key, ex, false);
                     }
                 }
 
             }
             catch (System.Exception ex)
             {
-
+                cGlobalSettings.oLogger.WriteLogException("LoadStringsFromIni:: ", ex, false);
+                return false;
             }
-            // Returns true even when the file could not be read or every section failed.
             return true;
         }
 

@@ -334,7 +334,7 @@ namespace notifierlib
 
                 FileStream fs = new FileStream(filepath, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite, System.IO.FileShare.ReadWrite);
                 StreamWriter sw = new StreamWriter(fs);
-                sw.Write(tempPathForUpdate.ToLower());
+                sw.Write(tempPathForUpdate);
                 sw.Close();
                 fs.Close();
                 ReadOfferSection(filepath);
@@ -508,12 +508,18 @@ namespace notifierlib
                 oOfferDetails = new cOfferDetails();
 
                 int temp = 1;
-                int.TryParse(cWin32APIs.IniReadValue("offer", "eachiterationdelay", TempPathForUpdate), out temp);
+                if (!int.TryParse(cWin32APIs.IniReadValue("offer", "eachiterationdelay", TempPathForUpdate), out temp))
+                {
+                    temp = 1;
+                }
                 
                 oOfferDetails.EachIterationDelay = temp;
                 
                 DateTime temp1 = DateTime.MaxValue;
-                DateTime.TryParse(cWin32APIs.IniReadValue("offer", "expireson", TempPathForUpdate), out temp1);
+                if (!DateTime.TryParse(cWin32APIs.IniReadValue("offer", "expireson", TempPathForUpdate), out temp1))
+                {
+                    temp1 = DateTime.MaxValue;
+                }
                 oOfferDetails.ExpiresOn = temp1;
                 
                 if (cWin32APIs.IniReadValue("offer", "ishtml", TempPathForUpdate).Trim() == "0")
@@ -531,7 +537,10 @@ namespace notifierlib
                 else { oOfferDetails.ShowToUnRegisteredUsersOnly = true; }
                 
                 int temp2 = 1;
-                int.TryParse(cWin32APIs.IniReadValue("offer", "totaliterations", TempPathForUpdate), out temp2);
+                if (!int.TryParse(cWin32APIs.IniReadValue("offer", "totaliterations", TempPathForUpdate), out temp2))
+                {
+                    temp2 = 1;
+                }
                 oOfferDetails.TotalIterations = temp2;
                 
                 oOfferDetails.OfferContent_da = cWin32APIs.IniReadValue("offer", "offercontent_da", TempPathForUpdate);
@@ -837,7 +846,7 @@ namespace notifierlib
                         return oTemp;
                     }
                 }
-                if (!InstallDatabaseUpdates())
+                if (eRetVal == cClientEnum.eDownloadStatus.DownloadSucessFull && !InstallDatabaseUpdates())
                 {
                     return cClientEnum.eDownloadStatus.InstallError;
                 }
@@ -1078,34 +1087,46 @@ namespace notifierlib
                 fs = new FileStream(sDestinationPath, FileMode.Create, FileAccess.Write, FileShare.ReadWrite);
             }
 
-            HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(sSourceURL);
-
-            httpReq.AddRange((int)startPos);
-
-            HttpWebResponse response = (HttpWebResponse)httpReq.GetResponse();
-            Stream stream = response.GetResponseStream();
-
-            long fileSize = response.ContentLength;
-
-            int bytesSize = 0;
-            byte[] downBuffer = new byte[bufferSize];
-            while ((bytesSize = stream.Read(downBuffer, 0, downBuffer.Length)) > 0)
+            HttpWebResponse response = null;
+            try
             {
-                fs.Write(downBuffer, 0, bytesSize);
+                HttpWebRequest httpReq = (HttpWebRequest)WebRequest.Create(sSourceURL);
+
+                httpReq.AddRange((int)startPos);
+
+                response = (HttpWebResponse)httpReq.GetResponse();
+                Stream stream = response.GetResponseStream();
+
+                long fileSize = response.ContentLength;
+
+                int bytesSize = 0;
+                byte[] downBuffer = new byte[bufferSize];
+                while ((bytesSize = stream.Read(downBuffer, 0, downBuffer.Length)) > 0)
+                {
+                    fs.Write(downBuffer, 0, bytesSize);
+                }
             }
-            fs.Close();
+            finally
+            {
+                fs.Close();
+                if (response != null)
+                {
+                    response.Close();
+                }
+            }
         }
 
         public bool DownloadWebPage(string Url, out string PageContent)
         {
             PageContent = string.Empty;
+            WebResponse response = null;
             try
             {
                 if (string.IsNullOrEmpty(Url))
                 {
                     Url = "http://google.com/";
                 }
-                WebResponse response = GetResponseNoCache(new Uri(Url), 0);
+                response = GetResponseNoCache(new Uri(Url), 0);
                 Stream responseStream = response.GetResponseStream();
                 StreamReader sr = new System.IO.StreamReader(responseStream);
                 PageContent = sr.ReadToEnd();
@@ -1116,6 +1137,10 @@ namespace notifierlib
             }
             catch (System.Exception ex)
             {
+                if (response != null)
+                {
+                    response.Close();
+                }
                 PageContent = ex.ToString();
                 cGlobalSettings.oLogger.WriteLogException("DownloadWebPage()|", ex);
                 return false;
@@ -1151,8 +1176,7 @@ namespace notifierlib
                     }
                     if (oDetails.UpdateType == (int)cClientEnum.eUpdateType.AppUpdate || oDetails.UpdateType == (int)cClientEnum.eUpdateType.OfflinePatches)
                     {
-                        InstallApplicationUpdate(oDetails, true);
-                        return true;                        
+                        return InstallApplicationUpdate(oDetails, true);
                     }
 
                 }
@@ -1171,8 +1195,13 @@ namespace notifierlib
             }
         }
 
-        public void InstallApplicationUpdate(object oDetails, bool boWaitForExit)
+        /// <summary>
+        /// Swaps the downloaded notifier in and keeps the current one as notifier_old.exe. false when
+        /// a move fails, with the current notifier put back in its place.
+        /// </summary>
+        public bool InstallApplicationUpdate(object oDetails, bool boWaitForExit)
         {
+            bool isInstalled = false;
             try
             {
                 cUpdateDetails oInnerDetails = (cUpdateDetails)oDetails;
@@ -1195,15 +1224,22 @@ namespace notifierlib
                     string currentAppFile = Application.ExecutablePath;
                     File.Move(Application.ExecutablePath, Path.Combine(Application.StartupPath, "notifier_old.exe"));
                     File.Move(downloadedFilePath, currentAppFile);
+                    isInstalled = true;
                 }
-                catch (System.Exception)
+                catch (System.Exception ex)
                 {
+                    cGlobalSettings.oLogger.WriteLogException("InstallApplicationUpdate()|", ex);
+                    if (!File.Exists(Application.ExecutablePath))
+                    {
+                        File.Move(Path.Combine(Application.StartupPath, "notifier_old.exe"), Application.ExecutablePath);
+                    }
                 }
             }
             catch (Exception ex)
             {
                 cGlobalSettings.oLogger.WriteLogException("InstallApplicationUpdate()|", ex);
             }
+            return isInstalled;
         }
         public void InstallApplicationUpdate(object oDetails)
         {
@@ -1280,7 +1316,7 @@ namespace notifierlib
                 this.oUpdateProgressClass.Progress = CurrentProgress;
                 this.oUpdateProgressClass.ScanItem = ScanItem;
                 this.oUpdateProgressClass.StartTime = System.DateTime.Now;
-                this.oShowUpdateTotalProgress(oUpdateProgressClass);
+                this.oShowUpdateTotalInitializedEvent(oUpdateProgressClass, PrintOnNewLine);
             }
         }
 

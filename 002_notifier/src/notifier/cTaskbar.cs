@@ -165,7 +165,7 @@ namespace notifier
 
                     case TaskbarPosition.Right:
                         dWindowLeft = (rect.Width) - ((window.Width) / fScalingFactor);
-                        dWindowTop = rect.Top;
+                        dWindowTop = (rect.Height) - ((window.Height) / fScalingFactor);
                         break;
 
                     case TaskbarPosition.Bottom:

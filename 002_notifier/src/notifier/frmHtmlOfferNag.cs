@@ -125,7 +125,7 @@ namespace notifier
                 sParams = string.Format("ccode={0}&theme={1}", cResourceManager.LoadString("lang_code"), (int)cGlobalSettings.GetWindowsTheme());
                 sParams = string.Format("{0}{1}", sInput, sParams + cResourceManager.LoadString(@"FINALPARAMS"));
 
-                sInput = sParams.ToLower();
+                sInput = sParams;
                 if (GlobalFunctions.OSId <= 7)
                 {
                     sInput = sInput.Replace(@"https:", @"http:");
@@ -164,6 +164,7 @@ namespace notifier
                 if (errorResponse != null)
                 {
                     status = errorResponse.StatusCode;
+                    errorResponse.Close();
                 }
             }
             finally

@@ -258,7 +258,7 @@ namespace notifier
 
         /// <summary>
         /// Shows one notice at a time. When IsAutoClose is "true" in any letter case, the single
-        /// shared timer is re-armed for the new notice.
+        /// shared timer is re-armed for the new notice; otherwise it is stopped.
         /// </summary>
         private void notifier_ShowOfferNotice(AppNotificationsClasses.AppNotification notification)
         {
@@ -286,6 +286,10 @@ namespace notifier
                     oTimer.Tag = notification;
                     oTimer.Start();
                     oTimer.Enabled = true;
+                }
+                else if (oTimer != null)
+                {
+                    oTimer.Stop();
                 }
 
                 // Any visible notice is closed before the new form replaces ofrmNotice.
@@ -472,16 +476,19 @@ namespace notifier
         {
             try
             {
-                // true downloads the update and restarts with -afterupdate appended. false starts
-                // the notifier, and a Setup install exits when no offer is found.
+                // true downloads the update and, once it is installed, restarts with -afterupdate
+                // appended. false, or an update that failed, starts the notifier, and a Setup
+                // install exits when no offer is found.
+                bool bUpdated = false;
                 if ((bool)e.Result)
                 {
                     cUpdator updator = new cUpdator();
                     updator.CheckForUpdate();
-                    updator.StartDownloadUpdates();
-                    RestartApp(System.Diagnostics.Process.GetCurrentProcess().Id, Program.strArgsAll + " -afterupdate");
+                    bUpdated = updator.StartDownloadUpdates();
+                    if (bUpdated)
+                        RestartApp(System.Diagnostics.Process.GetCurrentProcess().Id, Program.strArgsAll + " -afterupdate");
                 }
-                else
+                if (!bUpdated)
                 {
                     this.UIThread(delegate
                     {
@@ -530,7 +537,7 @@ namespace notifier
             }
             catch (Exception)
             {
-                System.Diagnostics.Process.Start(Application.ExecutablePath, Program.strArgsAll);
+                System.Diagnostics.Process.Start(Application.ExecutablePath, parmArgs);
                 CloseApplication();
             }
         }
