@@ -8,8 +8,8 @@
 #                                  the server offers FILE as a newer notifier (version 1.0.0.1)
 set -e
 root=$(cd "$(dirname "$0")/.." && pwd)
-out=$root/002_notifier/bin/Debug/net48
-dotnet build "$root/002_notifier/notifier.csproj" -nologo -v q >/dev/null
+out=$root/notifier/bin/Debug/net48
+dotnet build "$root/notifier/notifier.csproj" -nologo -v q >/dev/null
 
 serve=$root/stubs/server
 if [ -n "$NOTIFIER_UPDATE_FILE" ]; then
