@@ -65,13 +65,13 @@ namespace notifier
             {
                 cGlobalSettings.oLogger.WriteLog(" Install param duplicate instance", false);
                 if (GlobalObjects.bCreateSchedule)
-                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), 4);
+                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), (int)notifierlib.WinProcMessages.CreateSchedules);
                 if (GlobalObjects.bCheckNewEventTrigger && GlobalObjects.bCheckSchedules)
-                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), 3);
+                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), (int)notifierlib.WinProcMessages.StartScheduleForNewEvent);
                 else if (GlobalObjects.bCheckNewEventTrigger)
-                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), 1);
+                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), (int)notifierlib.WinProcMessages.NewEventTrigger);
                 else if (GlobalObjects.bCheckSchedules)
-                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), 0);
+                    ApplicationInstance.WinSingleInstance.ShowFirstInstance(string.Join("|", args), (int)notifierlib.WinProcMessages.StartupSchedules);
                 Application.Exit();
                 Environment.Exit(0);
             }

@@ -126,7 +126,7 @@ namespace notifier
                 sParams = string.Format("{0}{1}", sInput, sParams + cResourceManager.LoadString(@"FINALPARAMS"));
 
                 sInput = sParams;
-                if (GlobalFunctions.OSId <= 7)
+                if (GlobalFunctions.OSId <= GlobalFunctions.eOSType.Win7)
                 {
                     sInput = sInput.Replace(@"https:", @"http:");
                 }

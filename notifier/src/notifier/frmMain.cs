@@ -567,28 +567,28 @@ namespace notifier
             {
                 if (m.Msg == ApplicationInstance.WinSingleInstance.WM_SHOWFIRSTINSTANCE)
                 {
-                    if (m.WParam.ToInt32() == 1)
+                    if (m.WParam.ToInt32() == (int)WinProcMessages.NewEventTrigger)
                     {
                         GlobalObjects.bCheckSchedules = false;
                         GlobalObjects.bCheckNewEventTrigger = true;
                         cGlobalSettings.oLogger.WriteLog("ShowTrayOfferFixFiles call, m.WParam: " + m.WParam.ToInt32().ToString(), false);
                         GlobalObjects.notifier.Start();
                     }
-                    else if (m.WParam.ToInt32() == 0)
+                    else if (m.WParam.ToInt32() == (int)WinProcMessages.StartupSchedules)
                     {
                         GlobalObjects.bCheckSchedules = true;
                         GlobalObjects.bCheckNewEventTrigger = false;
                         cGlobalSettings.oLogger.WriteLog("ShowTrayOfferFixFiles call, m.WParam: " + m.WParam.ToInt32().ToString(), false);
                         GlobalObjects.notifier.Start();
                     }
-                    else if (m.WParam.ToInt32() == 3)
+                    else if (m.WParam.ToInt32() == (int)WinProcMessages.StartScheduleForNewEvent)
                     {
                         GlobalObjects.bCheckSchedules = true;
                         GlobalObjects.bCheckNewEventTrigger = true;
                         cGlobalSettings.oLogger.WriteLog("ShowTrayOfferFixFiles call, m.WParam: " + m.WParam.ToInt32().ToString(), false);
                         GlobalObjects.notifier.Start();
                     }
-                    else if (m.WParam.ToInt32() == 4)
+                    else if (m.WParam.ToInt32() == (int)WinProcMessages.CreateSchedules)
                     {
                         GlobalObjects.bCheckSchedules = false;
                         GlobalObjects.bCheckNewEventTrigger = false;

@@ -379,7 +379,7 @@ namespace notifierlib
                         int val = 0;
                         int.TryParse(cWin32APIs.IniReadValue("application", "is_mandatory", tempPathForUpdate), out val);
                         oDetails.IsMandatoryUpdate = val;
-                        oDetails.UpdateType = 2;
+                        oDetails.UpdateType = (int)cClientEnum.eUpdateType.ApplicationUpdate;
                         oDetails.Secquence = 1;
                         string UpdateFileName = oDetails.UpdateUrl.Substring(oDetails.UpdateUrl.LastIndexOf("/") + 1);
 
@@ -398,7 +398,7 @@ namespace notifierlib
 
                 if (this.LsUpdates.Count > 0)
                 {
-                    if (this.LsUpdates[0].UpdateType == 2)
+                    if (this.LsUpdates[0].UpdateType == (int)cClientEnum.eUpdateType.ApplicationUpdate)
                     {
                         if (this.LsUpdates[0].OpenInBrowser == 1)
                         {
