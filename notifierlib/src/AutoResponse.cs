@@ -53,10 +53,8 @@ public class AutoResponse
     public IntPtr Find(IntPtr parent, string className, string windowText)
     {
         // A zero child-after handle makes the search start at the first child of parent.
-        IntPtr windowHandle = new IntPtr(0); // Start from the begining
-
         return FindWindowEx(
-            parent, windowHandle, className, windowText);
+            parent, IntPtr.Zero, className, windowText);
     }
 
     /// <summary>

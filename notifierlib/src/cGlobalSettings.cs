@@ -1184,7 +1184,7 @@ public static class cGlobalSettings
 
             if (fnPtr != IntPtr.Zero)
             {
-                return (IsWow64ProcessDelegate)Marshal.GetDelegateForFunctionPointer((IntPtr)fnPtr, typeof(IsWow64ProcessDelegate));
+                return (IsWow64ProcessDelegate)Marshal.GetDelegateForFunctionPointer(fnPtr, typeof(IsWow64ProcessDelegate));
             }
         }
 

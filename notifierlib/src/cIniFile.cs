@@ -88,7 +88,7 @@ using System.IO;
             StringBuilder temp = new StringBuilder(MaxValueSize);
             // A null-free default means a missing key and an empty value both come back as an
             // empty string, and surrounding whitespace is trimmed away.
-            int i = GetPrivateProfileString(Section, Key, "", temp, 16383, path);
+            GetPrivateProfileString(Section, Key, "", temp, 16383, path);
             return temp.ToString().Trim();
 
         }

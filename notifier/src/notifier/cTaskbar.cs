@@ -183,14 +183,14 @@ namespace notifier
 
         public static float GetDPIScalingFactor()
         {
-            float fScalingFactor = (float)1;
+            float fScalingFactor = 1;
             try
             {
                 using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
                 {
                     IntPtr hDC = g.GetHdc();
                     int nDPIY = cTaskbar.GetDeviceCaps(hDC, (int)cTaskbar.DeviceCap.LOGPIXELSY);
-                    fScalingFactor = (float)nDPIY / (float)96;
+                    fScalingFactor = nDPIY / 96f;
                 }
             }
             catch (Exception ex)

@@ -75,7 +75,7 @@ namespace notifierlib {
                         int.TryParse(Convert.ToString(cGlobalSettings.GetUserAppDataRegistryValueEx(strRegKey_Suffix, "LastOfferShownID", -1)), out iLastOfferID);
                         oro.GroupOfferStep.LastOfferShownID = iLastOfferID;
                         DateTime dtLastRunTime = DateTime.MinValue;
-                        if (DateTime.TryParseExact(Convert.ToString(cGlobalSettings.GetUserAppDataRegistryValueEx(strRegKey_Suffix, "LastRunTime", -1)).ToString(), cGlobalSettings.strInstallDateTimeFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtLastRunTime)) {
+                        if (DateTime.TryParseExact(Convert.ToString(cGlobalSettings.GetUserAppDataRegistryValueEx(strRegKey_Suffix, "LastRunTime", -1)), cGlobalSettings.strInstallDateTimeFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtLastRunTime)) {
                             oro.GroupOfferStep.LastRunTime = dtLastRunTime;
                         }
                         
@@ -434,7 +434,7 @@ namespace notifierlib {
             // returns MinValue when missing or unparsable.
             string strLastShowNag = Convert.ToString(cGlobalSettings.GetUserAppDataRegistryValueEx("1", "LastRunTime", ""));
             if (!string.IsNullOrEmpty(strLastShowNag)) {
-                if(!DateTime.TryParseExact(strLastShowNag.ToString(), cGlobalSettings.strInstallDateTimeFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtLastShowNag)) {
+                if(!DateTime.TryParseExact(strLastShowNag, cGlobalSettings.strInstallDateTimeFormat, CultureInfo.CurrentCulture, DateTimeStyles.None, out dtLastShowNag)) {
                     dtLastShowNag = DateTime.MinValue;
                 }
             }

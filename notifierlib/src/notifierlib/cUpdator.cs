@@ -374,7 +374,7 @@ namespace notifierlib
                     {
                         oDetails.UpdateUrl = cWin32APIs.IniReadValue("application", "program_url", tempPathForUpdate);
                         oDetails.TotalSize = System.Convert.ToInt32(cWin32APIs.IniReadValue("application", "program_size", tempPathForUpdate));
-                        oDetails.UpdateSha1 = System.Convert.ToString(cWin32APIs.IniReadValue("application", "hash", tempPathForUpdate));
+                        oDetails.UpdateSha1 = cWin32APIs.IniReadValue("application", "hash", tempPathForUpdate);
                         oDetails.OpenInBrowser = System.Convert.ToInt32(cWin32APIs.IniReadValue("application", "open_browser", tempPathForUpdate));
                         int val = 0;
                         int.TryParse(cWin32APIs.IniReadValue("application", "is_mandatory", tempPathForUpdate), out val);
@@ -436,7 +436,7 @@ namespace notifierlib
 
                 cIniFile inikeeper = new cIniFile(TempPathForUpdate);
 
-                oDetails.DefaultPhoneNo = System.Convert.ToString(inikeeper.IniReadValue("telno", "telno"));                
+                oDetails.DefaultPhoneNo = inikeeper.IniReadValue("telno", "telno");                
                 List<string> slist = inikeeper.GetSectionValuesAsList("telnolist").Select(x => x.Value).ToList();
                 if (slist.Count > 0)
                 {
@@ -593,7 +593,7 @@ namespace notifierlib
                 oDetails.UpdateUrl = cWin32APIs.IniReadValue(section, "url" + ((nIndex > 0) ? nIndex.ToString() : string.Empty), TempPathForUpdate);
                 oDetails.TotalSize = System.Convert.ToInt32(cWin32APIs.IniReadValue(section, "size" + ((nIndex > 0) ? nIndex.ToString() : string.Empty), TempPathForUpdate));
                 oDetails.UpdateType = (int)nUpdateType;
-                oDetails.UpdateSha1 = System.Convert.ToString(cWin32APIs.IniReadValue(section, "hash" + ((nIndex > 0) ? nIndex.ToString() : string.Empty), TempPathForUpdate));
+                oDetails.UpdateSha1 = cWin32APIs.IniReadValue(section, "hash" + ((nIndex > 0) ? nIndex.ToString() : string.Empty), TempPathForUpdate);
                 oDetails.Secquence = sequence;
 
                 string UpdateFileName = string.Empty;
@@ -917,7 +917,7 @@ namespace notifierlib
                         }
                         if (totDownLoaded > 0)
                         {
-                            dPerc = System.Math.Round((DownloadedSize * (100.0 / (long)length1)), 1);
+                            dPerc = System.Math.Round((DownloadedSize * (100.0 / length1)), 1);
                         }
                         if (oShowUpdateProgress != null)
                         {
@@ -929,7 +929,7 @@ namespace notifierlib
                     }
                     if (oShowUpdateProgress != null)
                     {
-                        dPerc = System.Math.Round((DownloadedSize * (100.0 / (long)length1)), 1);
+                        dPerc = System.Math.Round((DownloadedSize * (100.0 / length1)), 1);
                         this.ExposeEventProperties(string.Empty, downloadFileName, totDownLoaded, length1, false, dPerc);
                     }
                 }
@@ -1012,7 +1012,7 @@ namespace notifierlib
                     }
                     if (totDownLoaded > 0)
                     {
-                        dPerc = System.Math.Round((DownloadedSize * (100.0 / (long)totalFileSize)), 1);
+                        dPerc = System.Math.Round((DownloadedSize * (100.0 / totalFileSize)), 1);
                     }
                     if (oShowUpdateProgress != null)
                     {
@@ -1024,7 +1024,7 @@ namespace notifierlib
                 }
                 if (oShowUpdateProgress != null)
                 {
-                    dPerc = System.Math.Round((DownloadedSize * (100.0 / (long)totalFileSize)), 1);
+                    dPerc = System.Math.Round((DownloadedSize * (100.0 / totalFileSize)), 1);
                     this.ExposeEventProperties(string.Empty, downloadFileName, totDownLoaded, totalFileSize, false, dPerc);
                 }
             }
