@@ -10,7 +10,7 @@ public class cFileHashAlgorithm
     /// <summary>
     /// The file's SHA-1 as 40 lower-case hex digits.
     /// </summary>
-    public string getSha128(string filePath)
+    public string getSha1(string filePath)
     {
         using (FileStream oStream = File.OpenRead(filePath))
         using (SHA1 oSha1 = SHA1.Create())

@@ -173,7 +173,7 @@ using System.IO;
         {
             List<KeyValuePair<string, string>> idValues = new List<KeyValuePair<string, string>>();
 
-            string[] idvalues = new String[0];
+            string[] sectionLines = new String[0];
             try
             {
                 // Checked before allocating, so a null name is logged and an empty list is
@@ -187,7 +187,7 @@ using System.IO;
                 try
                 {
                     int bytesReturned = GetPrivateProfileSection(sectionName, pReturnedString, MaxSectionSize / sizeof(char), this.path);
-                    idvalues = ConvertNullSeperatedStringToStringArray(pReturnedString, bytesReturned);
+                    sectionLines = ConvertNullSeperatedStringToStringArray(pReturnedString, bytesReturned);
                     // The buffer is freed on both the normal and the exception path, so it must
                     // not be freed again below.
                     Marshal.FreeCoTaskMem(pReturnedString);
@@ -198,16 +198,16 @@ using System.IO;
                     cGlobalSettings.oLogger.WriteLogException("GetSectionValuesAsList-" + sectionName, e, false);
                 }
 
-                idValues = new List<KeyValuePair<string, string>>(idvalues.Length);
-                for (int i = 0; i < idvalues.Length; i++)
+                idValues = new List<KeyValuePair<string, string>>(sectionLines.Length);
+                for (int i = 0; i < sectionLines.Length; i++)
                 {
                     // Only the first equals sign splits a line, so "a=b=c" gives key "a" and value
                     // "b=c".
-                    int pos = idvalues[i].IndexOf('=');
+                    int pos = sectionLines[i].IndexOf('=');
                     if (pos != -1)
                     {
-                        string id = idvalues[i].Substring(0, pos);
-                        string val = idvalues[i].Substring(pos + 1, idvalues[i].Length - pos - 1);
+                        string id = sectionLines[i].Substring(0, pos);
+                        string val = sectionLines[i].Substring(pos + 1, sectionLines[i].Length - pos - 1);
 
                         // One leading and one trailing quote are stripped independently, so "\"x"
                         // becomes "x" as well.
@@ -225,7 +225,7 @@ using System.IO;
                     else
                     {
                         // A line with no equals sign is kept as a key whose value is empty.
-                        string id = idvalues[i];
+                        string id = sectionLines[i];
                         string val = "";
                         idValues.Add(new KeyValuePair<string, string>(id,val));
                     }
@@ -265,7 +265,7 @@ using System.IO;
 
         public List<string> GetSectionKeys(string sectionName)
         {
-            List<string> dicIdValues = new List<string>();
+            List<string> lstKeys = new List<string>();
             List<KeyValuePair<string, string>> collIdValues = GetSectionValuesAsList(sectionName);
             Dictionary<string, string> dicTemp = new Dictionary<string, string>(collIdValues.Count);
             foreach (var item in collIdValues)
@@ -275,11 +275,11 @@ using System.IO;
                 if (!dicTemp.ContainsKey(item.Key))
                 {
                     dicTemp.Add(item.Key, item.Value);
-                    dicIdValues.Add(item.Key);
+                    lstKeys.Add(item.Key);
                 }
             }
             dicTemp.Clear();
-            return dicIdValues;
+            return lstKeys;
         }
 
 

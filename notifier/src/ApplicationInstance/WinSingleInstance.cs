@@ -44,15 +44,15 @@ namespace ApplicationInstance
         }
 
         /// <summary>
-        /// Opens the named mutex without owning it. flag comes back false when the mutex already
-        /// existed, which is reported as running.
+        /// Opens the named mutex without owning it. mutexIsNew comes back false when the mutex
+        /// already existed, which is reported as running.
         /// </summary>
         public static bool IsApplicationRunning()
         {
-            bool flag = false;
+            bool mutexIsNew = false;
             try
             {
-                TheMutex = new Mutex(false, sAppMutexName, out flag);
+                TheMutex = new Mutex(false, sAppMutexName, out mutexIsNew);
                 TheMutex.Close();
 
             }
@@ -60,7 +60,7 @@ namespace ApplicationInstance
             {
                 cGlobalSettings.oLogger.WriteLogException("isApplicationRunning", ex, false);
             }
-            return !flag;
+            return !mutexIsNew;
         }
 
         /// <summary>

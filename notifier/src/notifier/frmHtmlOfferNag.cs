@@ -394,12 +394,12 @@ namespace notifier
                 {
                     if (this.HtmlIds != null && this.HtmlIds.Any(p => string.Compare(p, elem.Id, true) == 0))
                     {
-                        string ustr = elem.Id;
-                        Thread thread1 = new Thread(() =>
+                        string sElementId = elem.Id;
+                        Thread actionThread = new Thread(() =>
                         {
-                            DoAction(ustr);
+                            DoAction(sElementId);
                         });
-                        thread1.Start();
+                        actionThread.Start();
                     }
                 }
             }

@@ -220,12 +220,12 @@ namespace notifier
                             // TimeSpan.Days counts whole days only and uses local time. Installed
                             // 2 days 23 hours ago gives 2, and the day of install gives 0.
                             var timespentTS = DateTime.Now - installedDate;
-                            int daysSpentDouble = timespentTS.Days;
+                            int daysSinceInstall = timespentTS.Days;
                             // A negative count, from an install date after the current clock, is
                             // ignored and leaves 0.
-                            if (daysSpentDouble >= 0)
+                            if (daysSinceInstall >= 0)
                             {
-                                daysSpent = daysSpentDouble;
+                                daysSpent = daysSinceInstall;
                             }
                         }
                         catch (Exception ex)

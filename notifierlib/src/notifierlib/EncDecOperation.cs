@@ -14,15 +14,15 @@ namespace notifierlib
         /// <returns>Encrypted string</returns>
         public static string EncryptString(string input)
         {
-            byte[] str = null;
+            byte[] bytes = null;
 
             try
             {
                 var lstEncoded = new System.Collections.Generic.List<byte>();
-                str = System.Text.Encoding.UTF8.GetBytes(input);
-                foreach (var s in str)
+                bytes = System.Text.Encoding.UTF8.GetBytes(input);
+                foreach (var b in bytes)
                 {
-                    lstEncoded.Add((byte)~s);
+                    lstEncoded.Add((byte)~b);
                 }
 
                 return Convert.ToBase64String(lstEncoded.ToArray());
@@ -33,7 +33,7 @@ namespace notifierlib
             }
             finally
             {
-                str = null;
+                bytes = null;
             }
 
             return "";

@@ -202,16 +202,15 @@ namespace notifierlib {
         }
 
         /// <summary>
-        /// Despite the parameter name, GroupID is used as the offer key name, matching the path
-        /// UpdateOfferStepRegistry writes to. Returns null for StepID &lt;= -1 or when the step key
-        /// has no values.
+        /// The step key lies beneath the offer's key, the path UpdateOfferStepRegistry writes to.
+        /// Returns null for StepID &lt;= -1 or when the step key has no values.
         /// </summary>
-        public static DisplayOrderSteps GetOfferDetailsStep(string GroupID,int StepID) {
+        public static DisplayOrderSteps GetOfferDetailsStep(string offerName,int StepID) {
             DisplayOrderSteps dos = null;
             try {
                 if (StepID <= -1)
                     return null;
-                var subKey = GetKeyValue(Registry.CurrentUser, cGlobalSettings.VersionIndependentRegKeyNoHive + "\\" + GroupID, StepID.ToString());
+                var subKey = GetKeyValue(Registry.CurrentUser, cGlobalSettings.VersionIndependentRegKeyNoHive + "\\" + offerName, StepID.ToString());
                 if ((subKey != null) && (subKey.Values != null) && (subKey.Values.Count > 0)) {
                     dos = new DisplayOrderSteps();
                     dos.StepID = StepID;
@@ -252,8 +251,8 @@ namespace notifierlib {
             List<OfferRegistryOperations> oros = null;
             try {
                 // Disposing the Registry.CurrentUser root handle is what this using does.
-                using (RegistryKey hklm = Registry.CurrentUser) {
-                    using (RegistryKey mcKey = hklm.OpenSubKey(cGlobalSettings.VersionIndependentRegKeyNoHive)) {
+                using (RegistryKey hkcu = Registry.CurrentUser) {
+                    using (RegistryKey mcKey = hkcu.OpenSubKey(cGlobalSettings.VersionIndependentRegKeyNoHive)) {
                         foreach (var key in mcKey.GetSubKeyNames()) {
                             if (oros == null) {
                                 oros = new List<OfferRegistryOperations>();
@@ -363,10 +362,10 @@ namespace notifierlib {
             // Throws if the path does not exist, since mcKey is then null; the hive argument is
             // not used and the current user hive is always read.
             List<OfferRegistryOperations.Key> subKeyValues = new List<OfferRegistryOperations.Key>();
-            using (RegistryKey hklm = Registry.CurrentUser) {
-                using (RegistryKey mcKey = hklm.OpenSubKey(path)) {
+            using (RegistryKey hkcu = Registry.CurrentUser) {
+                using (RegistryKey mcKey = hkcu.OpenSubKey(path)) {
                     foreach (var key in mcKey.GetSubKeyNames()) {
-                        var subKey = GetKeyValue(hklm, path, key);
+                        var subKey = GetKeyValue(hkcu, path, key);
                         subKeyValues.Add(subKey);
                     }
                 }

@@ -36,18 +36,18 @@ namespace notifierlib
             try
             {
                 oIniReader = new cIniFile(iniPath);
-                var keyz = oIniReader.GetSectionNames();
+                var sections = oIniReader.GetSectionNames();
 
                 cGlobalSettings.dResStrings = new Dictionary<string, string>();
 
-                foreach (var key in keyz)
+                foreach (var section in sections)
                 {
                     try
                     {
                         // Keys are upper-cased here, so lookups must upper-case too. A key repeated
                         // across sections, in any letter case, keeps its first value.
                         cGlobalSettings.dResStrings = cGlobalSettings.dResStrings
-                            .Union(oIniReader.GetSectionValuesAsList(key)
+                            .Union(oIniReader.GetSectionValuesAsList(section)
                                 .GroupBy(x => x.Key)
                                 .Select(y => y.First()))
                             .GroupBy(item => item.Key.ToUpper())
@@ -55,7 +55,7 @@ namespace notifierlib
                     }
                     catch (System.Exception ex)
                     {
-                        cGlobalSettings.oLogger.WriteLogException("LoadStringsFromIni:: " + key, ex, false);
+                        cGlobalSettings.oLogger.WriteLogException("LoadStringsFromIni:: " + section, ex, false);
                     }
                 }
 

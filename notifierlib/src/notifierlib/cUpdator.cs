@@ -341,15 +341,15 @@ namespace notifierlib
                 tempPathForUpdate = filepath;
 
 
-                string temp1 = string.Empty;
-                string temp2 = string.Empty;
-                string temp3 = string.Empty;
+                string sProgramVersion = string.Empty;
+                string sExpPrdn = string.Empty;
+                string sExpRep = string.Empty;
 
 
                 //Read the application version and primary application version
-                temp1 = cWin32APIs.IniReadValue("application", "program_version", tempPathForUpdate);
-                temp2 = cWin32APIs.IniReadValue("application", "expprdn", tempPathForUpdate);
-                temp3 = cWin32APIs.IniReadValue("application", "exprep", tempPathForUpdate);
+                sProgramVersion = cWin32APIs.IniReadValue("application", "program_version", tempPathForUpdate);
+                sExpPrdn = cWin32APIs.IniReadValue("application", "expprdn", tempPathForUpdate);
+                sExpRep = cWin32APIs.IniReadValue("application", "exprep", tempPathForUpdate);
 
                 string sLangcodes = cWin32APIs.IniReadValue("application", "langcodes", tempPathForUpdate);
                 string blangcodes = cWin32APIs.IniReadValue("application", "b_uselangcodes", tempPathForUpdate);
@@ -365,7 +365,7 @@ namespace notifierlib
 
                 System.Version oCurrentVersion = new System.Version(cGlobalSettings.GetApplicationVersion());
 
-                System.Version AVmain = new Version((String.IsNullOrEmpty(temp1) == true) ? "1.0.0.0" : temp1);
+                System.Version AVmain = new Version((String.IsNullOrEmpty(sProgramVersion) == true) ? "1.0.0.0" : sProgramVersion);
                 PhoneDetails = ReadPhoneSection(tempPathForUpdate);
                 showLogos = ReadRequiredValues(tempPathForUpdate);
                 if ((AVmain.CompareTo(oCurrentVersion) > 0))
@@ -472,17 +472,17 @@ namespace notifierlib
                     oDetails.IsTelNoNeeded = value;
                 }
 
-                int temp2 = 0;
-                int.TryParse(cWin32APIs.IniReadValue("application", "ismslogoneeded", TempPathForUpdate),out temp2);
-                oDetails.IsMSLogoNeeded = temp2;
+                int iMsLogoNeeded = 0;
+                int.TryParse(cWin32APIs.IniReadValue("application", "ismslogoneeded", TempPathForUpdate),out iMsLogoNeeded);
+                oDetails.IsMSLogoNeeded = iMsLogoNeeded;
 
-                int temp3 = 0;
-                if (!int.TryParse(inikeeper.IniReadValue("application", "nst"), out temp3))
+                int iSetupType = 0;
+                if (!int.TryParse(inikeeper.IniReadValue("application", "nst"), out iSetupType))
                 {
-                    temp3 = 0;
+                    iSetupType = 0;
                 }
-                oDetails.nSetupType = temp3;
-                cGlobalSettings.SetUserAppDataRegistryValue("nst", temp3, RegistryValueKind.DWord);
+                oDetails.nSetupType = iSetupType;
+                cGlobalSettings.SetUserAppDataRegistryValue("nst", iSetupType, RegistryValueKind.DWord);
             }
             catch (Exception ex)
             {
@@ -507,20 +507,20 @@ namespace notifierlib
             {
                 oOfferDetails = new cOfferDetails();
 
-                int temp = 1;
-                if (!int.TryParse(cWin32APIs.IniReadValue("offer", "eachiterationdelay", TempPathForUpdate), out temp))
+                int iEachIterationDelay = 1;
+                if (!int.TryParse(cWin32APIs.IniReadValue("offer", "eachiterationdelay", TempPathForUpdate), out iEachIterationDelay))
                 {
-                    temp = 1;
+                    iEachIterationDelay = 1;
                 }
                 
-                oOfferDetails.EachIterationDelay = temp;
+                oOfferDetails.EachIterationDelay = iEachIterationDelay;
                 
-                DateTime temp1 = DateTime.MaxValue;
-                if (!DateTime.TryParse(cWin32APIs.IniReadValue("offer", "expireson", TempPathForUpdate), out temp1))
+                DateTime dtExpiresOn = DateTime.MaxValue;
+                if (!DateTime.TryParse(cWin32APIs.IniReadValue("offer", "expireson", TempPathForUpdate), out dtExpiresOn))
                 {
-                    temp1 = DateTime.MaxValue;
+                    dtExpiresOn = DateTime.MaxValue;
                 }
-                oOfferDetails.ExpiresOn = temp1;
+                oOfferDetails.ExpiresOn = dtExpiresOn;
                 
                 if (cWin32APIs.IniReadValue("offer", "ishtml", TempPathForUpdate).Trim() == "0")
                 { oOfferDetails.IsHTML = false; }
@@ -536,12 +536,12 @@ namespace notifierlib
                 { oOfferDetails.ShowToUnRegisteredUsersOnly = false; }
                 else { oOfferDetails.ShowToUnRegisteredUsersOnly = true; }
                 
-                int temp2 = 1;
-                if (!int.TryParse(cWin32APIs.IniReadValue("offer", "totaliterations", TempPathForUpdate), out temp2))
+                int iTotalIterations = 1;
+                if (!int.TryParse(cWin32APIs.IniReadValue("offer", "totaliterations", TempPathForUpdate), out iTotalIterations))
                 {
-                    temp2 = 1;
+                    iTotalIterations = 1;
                 }
-                oOfferDetails.TotalIterations = temp2;
+                oOfferDetails.TotalIterations = iTotalIterations;
                 
                 oOfferDetails.OfferContent_da = cWin32APIs.IniReadValue("offer", "offercontent_da", TempPathForUpdate);
                 oOfferDetails.OfferContent_de = cWin32APIs.IniReadValue("offer", "offercontent_de", TempPathForUpdate);
@@ -866,7 +866,7 @@ namespace notifierlib
             {
                 if (File.Exists(oCurrentUpdateFile.LocalDownloadPath))
                 {
-                    string localSha1 = cGlobalSettings.oFileHashAlgorithm.getSha128(oCurrentUpdateFile.LocalDownloadPath);
+                    string localSha1 = cGlobalSettings.oFileHashAlgorithm.getSha1(oCurrentUpdateFile.LocalDownloadPath);
                     if (localSha1.ToLower() == oCurrentUpdateFile.UpdateSha1.ToLower())
                     {
                         isCompleted = true;
@@ -892,14 +892,14 @@ namespace notifierlib
             System.IO.Stream responseStream = null;
             System.IO.Stream writeStream = null;
             HttpWebResponse response = null;
-            using (WebClient client1 = new WebClient())
+            using (WebClient client = new WebClient())
             {
                 try
                 {
                     response = (HttpWebResponse)GetResponseNoCache(new Uri(downloadFileName), 20 * 1000);
-                    long length1 = response.ContentLength;
-                    client1.Proxy = WebProxy.GetDefaultProxy();
-                    responseStream = client1.OpenRead(downloadFileName);
+                    long totalFileSize = response.ContentLength;
+                    client.Proxy = WebProxy.GetDefaultProxy();
+                    responseStream = client.OpenRead(downloadFileName);
                     writeStream = new FileStream(localFileName, System.IO.FileMode.Create, System.IO.FileAccess.Write, System.IO.FileShare.None);
                     int readVal = 0;
                     double totDownLoaded = 0;
@@ -917,11 +917,11 @@ namespace notifierlib
                         }
                         if (totDownLoaded > 0)
                         {
-                            dPerc = System.Math.Round((DownloadedSize * (100.0 / length1)), 1);
+                            dPerc = System.Math.Round((DownloadedSize * (100.0 / totalFileSize)), 1);
                         }
                         if (oShowUpdateProgress != null)
                         {
-                            this.ExposeEventProperties(string.Empty, downloadFileName, totDownLoaded, length1, false, dPerc);
+                            this.ExposeEventProperties(string.Empty, downloadFileName, totDownLoaded, totalFileSize, false, dPerc);
                         }
                         writeStream.Write(buffer, 0, readVal);
                         totDownLoaded += readVal;
@@ -929,8 +929,8 @@ namespace notifierlib
                     }
                     if (oShowUpdateProgress != null)
                     {
-                        dPerc = System.Math.Round((DownloadedSize * (100.0 / length1)), 1);
-                        this.ExposeEventProperties(string.Empty, downloadFileName, totDownLoaded, length1, false, dPerc);
+                        dPerc = System.Math.Round((DownloadedSize * (100.0 / totalFileSize)), 1);
+                        this.ExposeEventProperties(string.Empty, downloadFileName, totDownLoaded, totalFileSize, false, dPerc);
                     }
                 }
                 catch (Exception ex)
