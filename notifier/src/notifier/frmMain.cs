@@ -432,8 +432,6 @@ namespace notifier
             try
             {
                 e.Result = false;
-                if (e.Argument != null)
-                    Convert.ToBoolean(e.Argument);
                 cUpdator updator = new cUpdator();
                 try
                 {
